@@ -186,7 +186,7 @@ namespace AtsTestClient
                 string path2 = string.Format("{0}\\FileTest\\Data{1:000}.BIN2", sDeviceRootName, nTestID);
                 if (!File.Exists(path1))
                 {
-                    sMessage = string.Format("{0} file not found.", path2);
+                    sMessage = string.Format("{0} file not found.", path1);
                     eTestOrder = EnumTestOrder.Fail;
                 }
                 else

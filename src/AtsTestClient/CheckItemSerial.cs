@@ -78,7 +78,7 @@ namespace AtsTestClient
             {
                 // Stale input is discarded before sending so only the reply to this frame is
                 // counted.
-                port.ReadExisting();
+                port.DiscardInBuffer();
                 eTestOrder += 1;
 
                 for (int j = 0; j < 10; j++)

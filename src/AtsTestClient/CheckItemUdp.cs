@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 using System.Net.Sockets;
 using Ats;
@@ -16,8 +17,8 @@ namespace AtsTestClient
 
         public void Init()
         {
-            // Bound to port 4999, the same port the broadcast goes to, so the device also receives
-            // its own broadcast.
+            // Bound to port 4999, where the ATS server answers; when the AtsServerPort setting is
+            // 4999 too, the device also receives its own frame.
             port = new UdpClient(4999);
         }
         public override void UnInit()
@@ -59,7 +60,8 @@ namespace AtsTestClient
                 }
                 try
                 {
-                    port.Send(send_buffer, 10, "255.255.255.255", 4999);
+                    port.Send(send_buffer, 10, ConfigurationManager.AppSettings["AtsServerAddress"],
+                        int.Parse(ConfigurationManager.AppSettings["AtsServerPort"]));
                     sMessage = string.Format("Send Try Count={0}", nTryCount);
                 }
                 catch (Exception ex)

@@ -332,10 +332,10 @@ namespace AtsTestClient
 
         public static void RunAtsSetupExe()
         {
-            // CodeBase gives the directory of the running executable, so setup is looked up in its
+            // Location gives the directory of the running executable, so setup is looked up in its
             // Etc subfolder.
             string sPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().
-                        GetName().CodeBase);
+                        Location);
 
             string path = string.Format("{0}\\Etc\\AtsSetup.exe", sPath);
             if (File.Exists(path))
