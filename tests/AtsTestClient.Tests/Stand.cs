@@ -6,7 +6,7 @@ using System.Threading;
 using AtsTestClient;
 using Xunit;
 
-// The checks share UDP port 4999, the GPIO driver and the working directory.
+// The checks share UDP port 4999, the GPIO driver and the jig's ports.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace AtsTestClient.Tests
@@ -21,7 +21,6 @@ namespace AtsTestClient.Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "ats-" + Guid.NewGuid().ToString("N"));
         readonly List<Process> processes = new List<Process>();
         readonly string board = Environment.GetEnvironmentVariable("ATS_BOARD");
-        readonly string workDir = Environment.CurrentDirectory;
 
         public Stand()
         {
@@ -48,12 +47,11 @@ namespace AtsTestClient.Tests
             return link;
         }
 
-        public string Board(string text)
+        public void Board(string text)
         {
             string path = Path.Combine(Dir, "board.txt");
             File.WriteAllText(path, text);
             Environment.SetEnvironmentVariable("ATS_BOARD", path);
-            return path;
         }
 
         public static void Until(Func<bool> done, int seconds)
@@ -63,13 +61,13 @@ namespace AtsTestClient.Tests
                 Thread.Sleep(10);
         }
 
-        public static void RunToEnd(CheckItemPublic item, int seconds = 10)
+        public static void RunToEnd(CheckItemPublic item)
         {
             Until(() =>
             {
                 item.OnTimer();
                 return item.eTestOrder == EnumTestOrder.Success || item.eTestOrder == EnumTestOrder.Fail;
-            }, seconds);
+            }, 10);
         }
 
         public void Dispose()
@@ -81,7 +79,6 @@ namespace AtsTestClient.Tests
                 process.WaitForExit();
             }
             Environment.SetEnvironmentVariable("ATS_BOARD", board);
-            Environment.CurrentDirectory = workDir;
             Directory.Delete(Dir, true);
         }
     }
