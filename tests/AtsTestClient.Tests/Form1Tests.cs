@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Ats;
@@ -113,7 +114,16 @@ namespace AtsTestClient.Tests
                 Find<Button>(form, "buttonAtsSetup").PerformClick();
                 Find<Button>(form, "buttonHdmi").PerformClick();
                 Find<Button>(form, "buttonSound").PerformClick();
-                Stand.Until(() => Lines(log).Length == 2 && File.Exists(sound) && new FileInfo(sound).Length > 0, 10);
+                // Mono leaves the sound device open after playing, and ALSA writes the file when the
+                // device's finalizer closes it. A pool thread may still hold a stale pointer to the
+                // player until it runs other work, so the wait keeps the pool busy and collects.
+                Stand.Until(() =>
+                {
+                    Task.WaitAll(Enumerable.Range(0, 8).Select(_ => Task.Run(() => Thread.Sleep(5))).ToArray());
+                    GC.Collect();
+                    GC.WaitForPendingFinalizers();
+                    return Lines(log).Length == 2 && File.Exists(sound) && new FileInfo(sound).Length > 0;
+                }, 10);
                 Environment.SetEnvironmentVariable("ATS_SOUND", null);
                 form.Close();
 
