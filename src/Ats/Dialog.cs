@@ -35,12 +35,14 @@ namespace Ats
                 form.Location = new Point(Screen.PrimaryScreen.WorkingArea.Width / 2 - form.Width / 2
                        , Screen.PrimaryScreen.WorkingArea.Height / 2 - form.Height / 2);
             }
+            // The working area starts below or beside a taskbar docked at the top or left.
+            form.Location += (Size)Screen.PrimaryScreen.WorkingArea.Location;
 
             // ----- 임시로 설정
             if (Screen.PrimaryScreen.WorkingArea.Height < form.Height)
                 form.Height = Screen.PrimaryScreen.WorkingArea.Height;
-            // Shrinking runs after positioning, so an oversized form is placed at 0 first and then
-            // clipped to the working area.
+            // Shrinking runs after positioning, so an oversized form is placed at the working
+            // area's edge first and then clipped to the working area.
             if (Screen.PrimaryScreen.WorkingArea.Width < form.Width)
                 form.Width = Screen.PrimaryScreen.WorkingArea.Width;
         }

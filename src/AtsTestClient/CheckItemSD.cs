@@ -204,7 +204,7 @@ namespace AtsTestClient
                         File.Move(path2, path1);
                         if (!File.Exists(path1))
                         {
-                            sMessage = string.Format("source {0} file not found.", path2);
+                            sMessage = string.Format("source {0} file not found.", path1);
                             eTestOrder = EnumTestOrder.Fail;
                         }
                         else

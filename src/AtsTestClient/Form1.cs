@@ -320,7 +320,7 @@ namespace AtsTestClient
                 }
                 nLeft = i * panelSwitch.ClientRectangle.Width / bSwitchStatus.Length + 2;
 
-                e.Graphics.FillRectangle(new SolidBrush(Color.White),
+                e.Graphics.FillRectangle(Brushes.White,
                     nLeft, nTop, nWidth, nHeight);
             }
         }

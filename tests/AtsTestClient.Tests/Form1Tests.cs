@@ -61,7 +61,7 @@ namespace AtsTestClient.Tests
 
             Assert.Equal(new[] { "COM1", "COM2", "COM3", "COM4", "COM5", "COM6", "UDP/IP", "SD Card", "USB Memory", "GPIO" },
                 list.Items.Cast<ListViewItem>().Select(item => item.Text));
-            Assert.Equal(new Point(area.Width / 2 - form.Width / 2, area.Height / 2 - form.Height / 2), form.Location);
+            Assert.Equal(new Point(area.X + area.Width / 2 - form.Width / 2, area.Y + area.Height / 2 - form.Height / 2), form.Location);
 
             form.Close();
             uint value;
