@@ -132,7 +132,7 @@ namespace AtsTestClient
                                     sMessage = "Error:Recv Data (";
                                     for (int j = 0; j < nRecvCount; j++)
                                     {
-                                        sMessage += string.Format(" {0:X02}", (Int32)recv_buffer[j]);
+                                        sMessage += string.Format(" {0:X02}", recv_buffer[j]);
                                     }
                                     sMessage += " )";
                                     eTestOrder = EnumTestOrder.Fail;
@@ -151,7 +151,7 @@ namespace AtsTestClient
                                     sMessage = "Error:Recv Data (";
                                     for (int j = 0; j < nRecvCount; j++)
                                     {
-                                        sMessage += string.Format(" {0:X02}", (Int32)recv_buffer[j]);
+                                        sMessage += string.Format(" {0:X02}", recv_buffer[j]);
                                     }
                                     sMessage += " )";
                                     eTestOrder = EnumTestOrder.Fail;

@@ -112,7 +112,7 @@ namespace AtsTestClient
                         sMessage = "Error:Recv Data (";
                         for (int i = 0; i < nRecvCount; i++)
                         {
-                            sMessage += string.Format(" {0:X02}", (Int32)recv_buffer[i]);
+                            sMessage += string.Format(" {0:X02}", recv_buffer[i]);
                         }
                         sMessage += " )";
                         eTestOrder = EnumTestOrder.Fail;

@@ -146,12 +146,11 @@ namespace AtsTestClient
 
             byte[] inBuffer = new byte[4];
             byte[] outBuffer = new byte[4];
-            Int32 res;
             Int32 nBytesReturned = 0;
 
             inBuffer[0] = 0x63;   // ADCIOCTL_READ  
 
-            res = Win32Function.DeviceIoControl(handle, 0x2231BC,
+            Win32Function.DeviceIoControl(handle, 0x2231BC,
                 inBuffer, inBuffer.Length, outBuffer, outBuffer.Length, ref nBytesReturned, IntPtr.Zero);
 
             Win32Function.CloseHandle(handle);
@@ -282,7 +281,7 @@ namespace AtsTestClient
 
             if (File.Exists(temp_path))
             {
-                Process scr = Process.Start(temp_path, "Mode=0");
+                Process.Start(temp_path, "Mode=0");
             }
             else
             {
@@ -290,7 +289,7 @@ namespace AtsTestClient
 
                 if (File.Exists(temp_path))
                 {
-                    Process scr = Process.Start(temp_path, "Mode=0");
+                    Process.Start(temp_path, "Mode=0");
                 }
             }
         }
@@ -340,7 +339,7 @@ namespace AtsTestClient
             string path = string.Format("{0}\\Etc\\AtsSetup.exe", sPath);
             if (File.Exists(path))
             {
-                Process scr = Process.Start(path, "Auto");
+                Process.Start(path, "Auto");
             }
 
             formThis.Focus();
