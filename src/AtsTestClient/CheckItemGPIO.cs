@@ -55,7 +55,7 @@ namespace AtsTestClient
             {
                 if (!IsInputSame(INVERSE))
                     return;
-                sMessage = string.Format("Test O.K");
+                sMessage = "Test O.K";
                 eTestOrder = EnumTestOrder.Success;
             }
         }

@@ -133,7 +133,7 @@ namespace AtsTestClient
             }
             else if (eTestOrder == EnumTestOrder.Order1)
             {
-                string path = string.Format("{0}", sDeviceRootName);
+                string path = sDeviceRootName;
                 if (!Directory.Exists(path))
                 {
                     // Waits up to 10 seconds for the medium to appear before failing.
@@ -221,7 +221,7 @@ namespace AtsTestClient
                 // Last step overwrites the file in place and verifies the new pattern.
                 if (ReWriteTestFile(path, out err_msg))
                 {
-                    sMessage = string.Format("Test O.K", path);
+                    sMessage = "Test O.K";
                     eTestOrder = EnumTestOrder.Success;
                 }
                 else

@@ -159,7 +159,7 @@ namespace AtsTestClient
                                 }
                             }
                         }
-                        sMessage = string.Format("Test O.K");
+                        sMessage = "Test O.K";
                         eTestOrder = EnumTestOrder.Success;
                     }
                     else

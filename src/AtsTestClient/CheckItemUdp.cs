@@ -119,7 +119,7 @@ namespace AtsTestClient
                         return;
                     }
                 }
-                sMessage = string.Format("Test O.K");
+                sMessage = "Test O.K";
                 eTestOrder = EnumTestOrder.Success;
 
             }
