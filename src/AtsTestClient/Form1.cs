@@ -245,13 +245,13 @@ namespace AtsTestClient
 
         private void RunIfSydetraOfficeIP()
         {
-            AtsTestClient.ServiceAts.ServiceAts wseaAts = new AtsTestClient.ServiceAts.ServiceAts();
+            AtsTestClient.ServiceAts.ServiceAts serviceAts = new AtsTestClient.ServiceAts.ServiceAts();
 
             try
             {
                 // Any web service exception is swallowed, so an unreachable server just skips
                 // starting setup.
-                if (wseaAts.IsAllowedZone())
+                if (serviceAts.IsAllowedZone())
                 {
                     RunAtsSetupExe();
                 }
