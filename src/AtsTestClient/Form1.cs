@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Windows.Forms.Design;
-using System.IO.Ports;
 using System.IO;
-
-using System.Net.Sockets;
 
 using System.Diagnostics;
 using System.Reflection;
 
 
-using AtsTestClient;
 using Ats;
 
 

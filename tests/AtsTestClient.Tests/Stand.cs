@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using AtsTestClient;
 using Xunit;
 
 // The checks share UDP port 4999, the GPIO driver and the jig's ports.
