@@ -91,7 +91,7 @@ namespace AtsTestClient
  
 
                 // Receive overwrites this endpoint with the sender's address.
-                IPEndPoint EndPoint = new IPEndPoint(0xffffffff, 4999);
+                IPEndPoint EndPoint = new IPEndPoint(IPAddress.Broadcast, 4999);
                 recv_buffer = port.Receive(ref EndPoint);
                 nRecvCount = recv_buffer.Length;
 
@@ -101,7 +101,7 @@ namespace AtsTestClient
                     return;
                 }
 
-                // Our own broadcast echoed back is skipped; only a peer reply counts.
+                // Our own frame echoed back is skipped; only a peer reply counts.
                 if (IsSameBuf(recv_buffer, send_buffer, nRecvCount))
                     return;
 
